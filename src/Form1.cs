@@ -233,6 +233,7 @@ public class Form1 : System.Windows.Forms.Form
           if (rdr.NodeType == XmlNodeType.EndElement)
           w.WriteEndElement();
       }
+    rdr.Close();
     w.WriteEndDocument();
     XmlOutput.Text = sw.ToString();
     sw.Close();

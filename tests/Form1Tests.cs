@@ -70,6 +70,8 @@ public class Form1Tests : IDisposable
     Assert.Equal(5, doc.DocumentElement.ChildNodes.Count);
     Assert.Equal("Yui", ((XmlElement)doc.DocumentElement.LastChild).GetAttribute("FirstName"));
     Assert.Contains("\n  <row EmployeeID=\"1\"", form.XmlOutput.Text);
+    // The click closed the reader, so nothing holds the file open
+    new FileStream("employees.csv", FileMode.Open, FileAccess.ReadWrite, FileShare.None).Close();
   }
 
   [Fact]
